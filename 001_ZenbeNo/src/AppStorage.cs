@@ -1,0 +1,7 @@
+namespace ZenbeNo
+{
+    public static class AppStorage
+    {
+        public static string serverName { get; set; }
+    }
+}

@@ -1,0 +1,95 @@
+using Newtonsoft.Json;
+using Owin;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Web.Http;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Shapes;
+using System.Windows.Forms;
+using System.IO;
+using Microsoft.Owin.Extensions;
+using Microsoft.Owin.Hosting;
+
+namespace ZenbeNo
+{
+    public partial class MainWindow : System.Windows.Window
+    {
+        System.Windows.Forms.Timer timer;
+        public MainWindow()
+        {
+            timer = new System.Windows.Forms.Timer();
+            timer.Tick += new EventHandler(change_html);
+            timer.Interval = 200;
+            timer.Start();
+            GlobalClass.model = new model();
+            GlobalClass.model.template = "SliderInit";
+            this.ShowInTaskbar = false;
+            InitializeComponent();
+        }
+        string path = "";
+        public void change_html(object sender, EventArgs e)
+        {
+            if (!string.IsNullOrEmpty(GlobalClass.model.template))
+                this.Dispatcher.BeginInvoke(new Action(async () =>
+                {
+                    string tempHtml = "";
+                    if (GlobalClass.model.template == "NewOrder")
+                    {
+                        tempHtml = System.IO.File.ReadAllText(path + @"\Template\NewOrder.html");
+                        string w = "";
+
+                        List<OrderRow> orderRows = JsonConvert.DeserializeObject<List<OrderRow>>(GlobalClass.model.data);
+                        foreach (OrderRow row in orderRows)
+                        {
+                            w += "<tr>";
+                            w += "<td>" + System.Net.WebUtility.HtmlEncode(row.name) + "</td>";
+                            w += "<td>" + System.Net.WebUtility.HtmlEncode(row.quantity) + " x " + System.Net.WebUtility.HtmlEncode(row.servicetype) + "</td>";
+                            w += "<td style='text-align:right'>" + row.amount.ToString() + " ₺</td>";
+                            w += "</tr>";
+                        }
+                        tempHtml = tempHtml.Replace("{TEMPLATE}", w);
+                        tempHtml = tempHtml.Replace("{TOTAL}", string.Format("{0:0.0,0}",orderRows.Sum(p => p.amount)));
+                    }
+                    else if(GlobalClass.model.template == "Slider")
+                    {
+                        tempHtml = System.IO.File.ReadAllText(path + @"\Template\Slider.html");
+                        string q = "";
+                        List<Slider> Sliders = JsonConvert.DeserializeObject<List<Slider>>(GlobalClass.model.data);
+                        var scriptSettings = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml };
+                        foreach(var row in Sliders)
+                        {
+                            q += JsonConvert.SerializeObject(row.fileName, scriptSettings) + ",";
+                        }
+                        tempHtml = tempHtml.Replace("{SLIDER}", "[" + q + "]");
+                    }
+                    else if(GlobalClass.model.template == "Exit")
+                    {
+                        Environment.Exit(0);
+                    }
+                    else
+                    {
+                        tempHtml = System.IO.File.ReadAllText(path + @"\Template\Main.html");
+                    }
+                    myBrowser.NavigateToString(tempHtml);
+                    GlobalClass.model.template = "";
+                })).Wait();
+        }
+
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.ShowInTaskbar = false;
+            path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            WebApp.Start<Startup>("http://127.0.0.1:9001/");
+        }
+
+        public static class GlobalClass
+        {
+            public static model model = new model();
+        }
+    }
+}
