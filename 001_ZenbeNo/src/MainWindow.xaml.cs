@@ -12,7 +12,6 @@ using System.Windows.Documents;
 using System.Windows.Shapes;
 using System.Windows.Forms;
 using System.IO;
-using Microsoft.Owin.Extensions;
 using Microsoft.Owin.Hosting;
 
 namespace ZenbeNo

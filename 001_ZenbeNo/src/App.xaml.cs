@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ZenbeNo
+{
+    public partial class App : Application
+    {
+    }
+}
