@@ -10,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
-using Types = ZendaTro.Models.Pos.Types;
 
 namespace ZendaTro.print
 {
@@ -91,7 +90,7 @@ namespace ZendaTro.print
                     printer.AlignLeft();
                     printer.NormalWidth();
 
-                    printer.Append(order.DateTime.ToString("dd.MM.yyyy hh:mm") + " - " + order.OrderNo.ToString());
+                    printer.Append(order.DateTime.ToString("dd.MM.yyyy HH:mm") + " - " + order.OrderNo.ToString());
                     // Restaurant and HizliSatis orders show the waiter's name. Every other vendor
                     // type shows the customer's name instead.
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase("GARSON : " + order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
@@ -143,10 +142,7 @@ namespace ZendaTro.print
 
                             if (item.isPrintCategory)
                             {
-                                // This already prefixes subMenuTab, and the next line adds it
-                                // again. A category-printed sub-item therefore ends up with six
-                                // leading spaces.
-                                item.Name = subMenuTab + Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
+                                item.Name = Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
                             }
 
                             item.Name = subMenuTab + item.Name;
@@ -220,9 +216,8 @@ namespace ZendaTro.print
                         printer.AlignCenter();
                         printer.Append("DIKKAT ILERI TARIHLI SIPARIS");
                         printer.BoldMode(PrinterModeState.On);
-                        // The "hh" format is a 12-hour clock with no AM/PM marker, so 14:30 prints
-                        // as 02:30. The same applies to the order time above.
-                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("hh:mm"));
+                        // The time is on the 24-hour clock, like the order time above.
+                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("HH:mm"));
                         printer.BoldMode(PrinterModeState.Off);
                         printer.AlignLeft();
                     }
@@ -247,7 +242,7 @@ namespace ZendaTro.print
                         name = "BilPrint",
                         parameter = JsonConvert.SerializeObject(order),
                         status = 1,
-                        url = "Order/mm50"
+                        url = "Order/mm58"
                     });
                 }
 
@@ -261,8 +256,8 @@ namespace ZendaTro.print
         }
 
         /// <summary>
-        /// Layout for 72 mm paper. It matches the 58 mm layout line for line, including the error
-        /// url.
+        /// Layout for 72 mm paper. It matches the 58 mm layout line for line, but reports its
+        /// failures under its own url.
         /// </summary>
         public ApiResult mm72(Models.Pos.Order order)
         {
@@ -297,7 +292,7 @@ namespace ZendaTro.print
                     printer.AlignLeft();
                     printer.NormalWidth();
 
-                    printer.Append(order.DateTime.ToString("dd.MM.yyyy hh:mm") + " - " + order.OrderNo.ToString());
+                    printer.Append(order.DateTime.ToString("dd.MM.yyyy HH:mm") + " - " + order.OrderNo.ToString());
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase("GARSON : " + order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
                     printer.Append(".................................");
                     printer.NormalWidth();
@@ -340,7 +335,7 @@ namespace ZendaTro.print
 
                             if (item.isPrintCategory)
                             {
-                                item.Name = subMenuTab + Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
+                                item.Name = Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
                             }
 
                             item.Name = subMenuTab + item.Name;
@@ -400,7 +395,7 @@ namespace ZendaTro.print
                         printer.AlignCenter();
                         printer.Append("DIKKAT ILERI TARIHLI SIPARIS");
                         printer.BoldMode(PrinterModeState.On);
-                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("hh:mm"));
+                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("HH:mm"));
                         printer.BoldMode(PrinterModeState.Off);
                         printer.AlignLeft();
                     }
@@ -422,7 +417,7 @@ namespace ZendaTro.print
                         name = "BilPrint",
                         parameter = JsonConvert.SerializeObject(order),
                         status = 1,
-                        url = "Order/mm50"
+                        url = "Order/mm72"
                     });
                 }
 
@@ -478,7 +473,7 @@ namespace ZendaTro.print
                     printer.CondensedMode(PrinterModeState.On);
                     printer.DoubleWidth2();
 
-                    printer.Append(order.DateTime.ToString("dd.MM.yyyy hh:mm") + " - " + order.OrderNo.ToString());
+                    printer.Append(order.DateTime.ToString("dd.MM.yyyy HH:mm") + " - " + order.OrderNo.ToString());
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase(order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
                     printer.Append("--------------------------------");
 
@@ -520,7 +515,7 @@ namespace ZendaTro.print
 
                             if (item.isPrintCategory)
                             {
-                                item.Name = subMenuTab + Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
+                                item.Name = Tools.EnglishUpperCase(item.FullCategoryName + " / " + item.Name + (item.ProductTypeID == Types.ProductType.SetMenu ? " !MENU" : ""));
                             }
 
                             item.Name = subMenuTab + item.Name;
@@ -582,7 +577,7 @@ namespace ZendaTro.print
                         printer.AlignCenter();
                         printer.Append("DIKKAT ILERI TARIHLI SIPARIS");
                         printer.BoldMode(PrinterModeState.On);
-                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("hh:mm"));
+                        printer.Append(order.ScheduledDeliveryTime.Value.ToString("HH:mm"));
                         printer.BoldMode(PrinterModeState.Off);
                         printer.AlignLeft();
                     }
