@@ -1,6 +1,5 @@
 using ESC_POS_USB_NET.Enums;
 using ESC_POS_USB_NET.Printer;
-using Hugin.POS.CompactPrinter.FP300.Commands;
 using Newtonsoft.Json;
 using ZendaTro.Conf;
 using ZendaTro.Models;
@@ -427,7 +426,7 @@ namespace ZendaTro.print
                 {
                     p.AlignCenter();
                     p.Append("DIKKAT ILERI TARIHLI SIPARIS");
-                    p.Append(order.ScheduledDeliveryTime.Value.ToString("hh:mm"));
+                    p.Append(order.ScheduledDeliveryTime.Value.ToString("HH:mm"));
 
                     p.AlignLeft();
                 }
@@ -640,7 +639,7 @@ namespace ZendaTro.print
                 {
                     p.AlignCenter();
                     p.Append("DIKKAT ILERI TARIHLI SIPARIS");
-                    p.Append(order.ScheduledDeliveryTime.Value.ToString("hh:mm"));
+                    p.Append(order.ScheduledDeliveryTime.Value.ToString("HH:mm"));
 
                     p.AlignLeft();
                 }
