@@ -1,10 +1,33 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
+using System.IO;
 using System.Text.Json;
 using Newtonsoft.Json;
 
 namespace ZendaTro.Conf
 {
+    /// <summary>
+    /// Reads and writes the settings in config.json, in the program's folder.
+    /// </summary>
+    public class Config
+    {
+        private static string path()
+        {
+            var uri = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
+            return Path.Combine(Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path)), "config.json");
+        }
+
+        public static ConfigEntities get()
+        {
+            return JsonConvert.DeserializeObject<ConfigEntities>(File.ReadAllText(path()));
+        }
+
+        public static void save(ConfigEntities configEntities)
+        {
+            File.WriteAllText(path(), JsonConvert.SerializeObject(configEntities, Formatting.Indented));
+        }
+    }
     /// <summary>
     /// Register settings. There are no serialization attributes, so property names are the JSON
     /// keys, and renaming one changes the stored format.
@@ -74,11 +97,18 @@ namespace ZendaTro.Conf
     public class ConfigEntities
     {
         public int company_id { get; set; }
+        /// <summary>
+        /// Address of the central system that Tools.sendError posts errors to.
+        /// </summary>
+        public string error_url { get; set; }
         public User user { get; set; }
         public eReceipt eReceipt { get; set; }
         public CashRegister cashRegister { get; set; }
         public List<caller_id> caller_id { get; set; }
 
+    }
+    public class User
+    {
     }
     public class eReceipt
     {

@@ -70,7 +70,7 @@ namespace ZendaTro.Models.Pos
     {
         public int ItemLineHeight { get; set; }
         public int CategoryID { get; set; }
-        public ZendaTro.Models.Pos.Types.OrderItemStatus OrderItemStatusID { get; set; }
+        public Types.OrderItemStatus OrderItemStatusID { get; set; }
         public string OrderItemStatusName { get; set; }
         public string PrinterDeviceName { get; set; }
         public string PrinterIPAddress { get; set; }

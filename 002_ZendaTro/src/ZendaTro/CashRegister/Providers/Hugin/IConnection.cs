@@ -1,4 +1,3 @@
-using Hugin.Common.Exceptions;
 using Hugin.POS.CompactPrinter.FP300;
 
 namespace ZendaTro.CashRegister.Providers.Hugin {
