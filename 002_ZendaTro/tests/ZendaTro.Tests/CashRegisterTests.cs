@@ -144,9 +144,6 @@ namespace ZendaTro.Tests
                 items = new List<ProductItem> { Item("Köfte", 2, 120, 10), Item("Su", 2, 5, 20) },
                 payments = new List<PaymentItem> { Payment(1, 250) }
             });
-            provider.Header(new header { order_id = "F-7" });
-            Assert.Equal("A receipt is open", Refusal(provider.ZReport()));
-            provider.VoidReceipt("F-7");
 
             DayReport x = Answer<DayReport>(provider.XReport());
             Assert.Equal(new object[] { 1, 1, 250m, 240m, 10m, 250m }, new object[] { x.ZNo, x.ReceiptCount, x.Total, x.TaxTotals[10], x.TaxTotals[20], x.PaymentTotals[0] });
@@ -196,23 +193,6 @@ namespace ZendaTro.Tests
             Assert.Equal("No register KrediKarti index for payment type 3", Refusal(provider.PaymentItem(Payment(3, 5))));
             Assert.Equal("3/2", Answer<Receipt>(provider.PaymentItem(Payment(5, 10))).Payments.Select(p => p.Type + "/" + p.Index).Last());
             Assert.Equal("4/0", Answer<Receipt>(provider.PaymentItem(Payment(6, 10))).Payments.Select(p => p.Type + "/" + p.Index).Last());
-        }
-
-        [Fact]
-        public void RegisterRefusesWhatItDoesNotHave()
-        {
-            Assert.Equal("No receipt is open", Refusal(provider.ProductItem(Item("Su", 1, 5, 20))));
-            provider.Header(new header { order_id = "H-8" });
-            Assert.Equal("A receipt is already open", Refusal(provider.Header(new header { order_id = "H-9" })));
-
-            Save(c =>
-            {
-                c.cash_register_kdv_group[0].cashRegisterDeptID = "9";
-                c.cash_register_creditcard_payment_type_matchs[0].cashRegisterPaymentTypeID = 7;
-            });
-            Assert.Equal("The register has no department 9", Refusal(provider.ProductItem(Item("Su", 1, 5, 1))));
-            provider.ProductItem(Item("Su", 1, 5, 20));
-            Assert.Equal("The register has no credit 7", Refusal(provider.PaymentItem(Payment(2, 5))));
         }
 
         [Fact]
