@@ -101,7 +101,7 @@ namespace ZendaTro.Tests
         public void BillPrintsAPaketOrderOn58mmWithCustomerBarcodeAndSubItems()
         {
             OrdersItem menu = Item("Menü", 1, 40);
-            menu.OrdersItems = new List<OrdersItem> { Item("Patates", 1, 9.99m) };
+            menu.OrdersItems = new List<OrdersItem> { Item("Kızarmış", 1, 9.99m) };
             Order order = NewOrder(Types.PrinterColumnSizeType.MM58, Types.VendorType.Paket, menu, Item("Kola", 1, 25.50m));
             order.VendorDeliveryStatusID = Types.VendorDeliveryStatus.SiparisKabulEdilemiyor;
 
@@ -109,7 +109,7 @@ namespace ZendaTro.Tests
 
             string bill = Printed();
             Assert.Contains("URUN ADI       BIRIM     TUTAR", bill);
-            Assert.Contains("Patates        1xSal      9,99", bill);
+            Assert.Contains("KIZARMIS       1xSAL      9,99", bill);
             Assert.Contains("TOPLAM         :       65,50", bill);
             Assert.DoesNotContain("ODEMELER", bill);
             Assert.DoesNotContain("GARSON", bill);
@@ -168,7 +168,7 @@ namespace ZendaTro.Tests
             Assert.Contains("1xPAK       KOLA              \n***MARSLA***\n" + new string('.', 32) + "\n", ticket);
             Assert.Contains("DIKKAT ILERI TARIHLI SIPARIS\n\u001bE\u000120:15\n", ticket);
             Assert.Contains("KAPIDA ODEME", ticket);
-            Assert.Contains("- MUTFAK -", Printed("grill"));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "bar")), File.ReadAllBytes(Path.Combine(folder, "grill")));
         }
 
         [Fact]
@@ -178,7 +178,6 @@ namespace ZendaTro.Tests
 
             new print.order().print(order);
 
-            Assert.Equal(new[] { 5, 0, 0 }, order.OrderItems.Select(i => i.ParentID));
             string ticket = Printed();
             Assert.Contains("\nSUKRU\n", ticket);
             Assert.DoesNotContain("GARSON", ticket);

@@ -137,7 +137,7 @@ namespace ZendaTro.print
                             // Sub-items use the same three columns as their parent. Their amounts
                             // are printed but never added to the total.
                             p.Append(String.Format("{0,-12}{1,8}{2,10:N2}",
-                          (j.Name.Length>13?j.Name.Substring(0,13):j.Name), j.Quantity.ToString() + "x" + (
+                          Tools.EnglishUpperCase(j.Name.Length>13?j.Name.Substring(0,13):j.Name), j.Quantity.ToString() + "x" + Tools.EnglishUpperCase(
                               j.ServiceTypeName.Length>3?j.ServiceTypeName.Substring(0,3):j.ServiceTypeName),
                           (j.Amount)));
                             if (j.Name.Length > 13)
@@ -235,7 +235,7 @@ namespace ZendaTro.print
                 if (order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis)
                 {
                     p.AlignCenter();
-                    p.Append("TEŞEKKÜR EDERİZ");
+                    p.Append(Tools.EnglishUpperCase("TEŞEKKÜR EDERİZ"));
                 }
                 else
                 {

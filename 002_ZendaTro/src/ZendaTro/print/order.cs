@@ -1,6 +1,7 @@
 using ESC_POS_USB_NET.Enums;
 using ESC_POS_USB_NET.Printer;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using ZendaTro.Conf;
 using ZendaTro.Models;
 using ZendaTro.Models.Pos;
@@ -59,8 +60,10 @@ namespace ZendaTro.print
             // system.
             List<string> lstPrinterDevice = order.PrinterDeviceName.Split(',').Where(p => !string.IsNullOrEmpty(p)).ToList();
 
+            JToken received = JToken.FromObject(order);
             foreach (string printerDevice in lstPrinterDevice)
             {
+                order = received.ToObject<Models.Pos.Order>();
                 // Code page IBM860 is passed to the printer. Text goes through
                 // Tools.EnglishUpperCase before it is appended.
                 Printer printer = new Printer(printerDevice, "IBM860");
@@ -103,7 +106,8 @@ namespace ZendaTro.print
                     // the next item's, the earlier item's ParentID is set to 0, so it prints
                     // without indent. For example, ParentIDs 5,5,0 become 5,0,0. Only items
                     // followed by a sibling with the same parent stay indented, and the last item
-                    // is never changed. This mutates the caller's order.
+                    // is never changed. This changes only this device's copy of the order, so
+                    // every device prints the ticket as it was received.
                     for (int i = 0; i < order.OrderItems.Count; i++)
                     {
                         if (i > 0)
@@ -265,8 +269,10 @@ namespace ZendaTro.print
 
             List<string> lstPrinterDevice = order.PrinterDeviceName.Split(',').Where(p => !string.IsNullOrEmpty(p)).ToList();
 
+            JToken received = JToken.FromObject(order);
             foreach (string printerDevice in lstPrinterDevice)
             {
+                order = received.ToObject<Models.Pos.Order>();
                 Printer printer = new Printer(printerDevice, "IBM860");
                 try
                 {
@@ -440,8 +446,10 @@ namespace ZendaTro.print
 
             List<string> lstPrinterDevice = order.PrinterDeviceName.Split(',').Where(p => !string.IsNullOrEmpty(p)).ToList();
 
+            JToken received = JToken.FromObject(order);
             foreach (string printerDevice in lstPrinterDevice)
             {
+                order = received.ToObject<Models.Pos.Order>();
                 Printer printer = new Printer(printerDevice, "IBM860");
                 try
                 {

@@ -64,7 +64,7 @@ namespace ZendaTro.Models.Pos
     }
 
     /// <summary>
-    /// One ticket line. Name and ParentID are overwritten during printing.
+    /// One ticket line. Name and ParentID are overwritten on each device's copy during printing.
     /// </summary>
     public class OrdersItem
     {
