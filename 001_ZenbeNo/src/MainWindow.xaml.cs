@@ -33,16 +33,19 @@ namespace ZenbeNo
         string path = "";
         public void change_html(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(GlobalClass.model.template))
+            // The window renders, and then clears, the model it read here; one that the API hands
+            // over meanwhile waits for the next tick.
+            model model = GlobalClass.model;
+            if (!string.IsNullOrEmpty(model.template))
                 this.Dispatcher.BeginInvoke(new Action(async () =>
                 {
                     string tempHtml = "";
-                    if (GlobalClass.model.template == "NewOrder")
+                    if (model.template == "NewOrder")
                     {
                         tempHtml = System.IO.File.ReadAllText(path + @"\Template\NewOrder.html");
                         string w = "";
 
-                        List<OrderRow> orderRows = JsonConvert.DeserializeObject<List<OrderRow>>(GlobalClass.model.data);
+                        List<OrderRow> orderRows = JsonConvert.DeserializeObject<List<OrderRow>>(model.data);
                         foreach (OrderRow row in orderRows)
                         {
                             w += "<tr>";
@@ -54,11 +57,11 @@ namespace ZenbeNo
                         tempHtml = tempHtml.Replace("{TEMPLATE}", w);
                         tempHtml = tempHtml.Replace("{TOTAL}", string.Format("{0:0.0,0}",orderRows.Sum(p => p.amount)));
                     }
-                    else if(GlobalClass.model.template == "Slider")
+                    else if(model.template == "Slider")
                     {
                         tempHtml = System.IO.File.ReadAllText(path + @"\Template\Slider.html");
                         string q = "";
-                        List<Slider> Sliders = JsonConvert.DeserializeObject<List<Slider>>(GlobalClass.model.data);
+                        List<Slider> Sliders = JsonConvert.DeserializeObject<List<Slider>>(model.data);
                         var scriptSettings = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml };
                         foreach(var row in Sliders)
                         {
@@ -66,7 +69,7 @@ namespace ZenbeNo
                         }
                         tempHtml = tempHtml.Replace("{SLIDER}", "[" + q + "]");
                     }
-                    else if(GlobalClass.model.template == "Exit")
+                    else if(model.template == "Exit")
                     {
                         Environment.Exit(0);
                     }
@@ -75,7 +78,7 @@ namespace ZenbeNo
                         tempHtml = System.IO.File.ReadAllText(path + @"\Template\Main.html");
                     }
                     myBrowser.NavigateToString(tempHtml);
-                    GlobalClass.model.template = "";
+                    model.template = "";
                 })).Wait();
         }
 
