@@ -102,7 +102,7 @@ namespace ZendaTro.Tests
         {
             OrdersItem menu = Item("Menü", 1, 40);
             menu.OrdersItems = new List<OrdersItem> { Item("Kızarmış", 1, 9.99m) };
-            Order order = NewOrder(Types.PrinterColumnSizeType.MM58, Types.VendorType.Paket, menu, Item("Kola", 1, 25.50m));
+            Order order = NewOrder(Types.PrinterColumnSizeType.MM58, Types.VendorType.Paket, menu, Item("Kola", 1, 25.50m), Item(" Karışık Pizza Büyük", 1, 0));
             order.VendorDeliveryStatusID = Types.VendorDeliveryStatus.SiparisKabulEdilemiyor;
 
             Assert.Empty(new print.bill().print(order).valid);
@@ -110,6 +110,7 @@ namespace ZendaTro.Tests
             string bill = Printed();
             Assert.Contains("URUN ADI       BIRIM     TUTAR", bill);
             Assert.Contains("KIZARMIS       1xSAL      9,99", bill);
+            Assert.Contains(" KARISIK PIZZ   1xSAL      0,00\nA BUYUK\n", bill);
             Assert.Contains("TOPLAM         :       65,50", bill);
             Assert.DoesNotContain("ODEMELER", bill);
             Assert.DoesNotContain("GARSON", bill);

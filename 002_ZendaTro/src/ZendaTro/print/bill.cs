@@ -115,7 +115,7 @@ namespace ZendaTro.print
                         (item.Amount)));
                     if (item.Name.Length>13)
                     {
-                        p.Append(Tools.EnglishUpperCase(item.Name.TrimStart(' ').Substring(13, item.Name.Length - 13)));
+                        p.Append(Tools.EnglishUpperCase(item.Name.Substring(13, item.Name.Length - 13).TrimStart(' ')));
                     }
 
                     if (!string.IsNullOrEmpty(item.ExtraProduct))
