@@ -16,15 +16,15 @@ namespace ZendaTro
     /// </summary>
     public class Program
     {
-        public static ICashRegisterProvider cashRegisterProviderFactory;
+        public static ICashRegisterProvider cashRegisterProvider;
 
         public static void Main(string[] args)
         {
             ConfigEntities configEntities = Config.get();
             if (configEntities.cashRegister != null && configEntities.cashRegister.connection != null && configEntities.cashRegister.isConnected)
             {
-                cashRegisterProviderFactory = new CashRegisterProviderFactory(configEntities.cashRegister.connection.CashRegisterProvider).Create();
-                ApiResult connected = cashRegisterProviderFactory.Connection(configEntities.cashRegister.connection);
+                cashRegisterProvider = new CashRegisterProviderFactory(configEntities.cashRegister.connection.CashRegisterProvider).Create();
+                ApiResult connected = cashRegisterProvider.Connection(configEntities.cashRegister.connection);
                 if (connected.valid.Count > 0)
                     Console.Error.WriteLine("Cash register: " + connected.valid[0].value);
             }
@@ -49,7 +49,7 @@ namespace ZendaTro
                 object[] arguments = call.GetParameters().Select((parameter, i) => parameter.ParameterType == typeof(string) || parameter.ParameterType.IsPrimitive
                     ? Convert.ChangeType(args[i + 1], parameter.ParameterType)
                     : JsonConvert.DeserializeObject(File.ReadAllText(args[i + 1]), parameter.ParameterType)).ToArray();
-                result = (ApiResult)call.Invoke(cashRegisterProviderFactory, arguments);
+                result = (ApiResult)call.Invoke(cashRegisterProvider, arguments);
             }
             Console.WriteLine(JsonConvert.SerializeObject(result));
         }

@@ -14,8 +14,8 @@ namespace ZendaTro.CashRegister
             {
                 if(configEntities.cashRegister.connection.CashRegisterProvider == Types.CashRegisterProvider.HuginT300_TCIP)
                 {
-                    var kdv_group = Program.cashRegisterProviderFactory.GetDepartments();
-                    var credits = Program.cashRegisterProviderFactory.GetCredits();
+                    var kdv_group = Program.cashRegisterProvider.GetDepartments();
+                    var credits = Program.cashRegisterProvider.GetCredits();
                     var returnValue = new
                     {
                         kdv_group = kdv_group.result,
