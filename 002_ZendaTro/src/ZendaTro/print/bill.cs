@@ -7,7 +7,6 @@ using ZendaTro.Models.Pos;
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using static System.Net.Mime.MediaTypeNames;
@@ -55,9 +54,6 @@ namespace ZendaTro.print
             {
                 EventLog.WriteEntry("ZalvimexPOS.WindowsService", "mm58 printg last func");
                 Config.get();
-                var uri = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
-                var path = Uri.UnescapeDataString(uri.Path);
-                path = Path.GetDirectoryName(path);
             
                 // The printer is reset and its buffer emptied before anything is appended, so no
                 // leftover content from an earlier job is printed with this bill.
@@ -91,7 +87,7 @@ namespace ZendaTro.print
                 }
                 p.AlignLeft();
                 p.NormalWidth();
-                p.Append( order.DateTime.ToString("dd.MM.yyyy") + "" +" - ADS " + order.CheckNo.ToString());
+                p.Append( order.DateTime.ToString("dd.MM.yyyy") + " - ADS " + order.CheckNo.ToString());
                 if (order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis)
                 {
                     p.Append(Tools.EnglishUpperCase("GARSON : " + order.UserName));
@@ -302,9 +298,6 @@ namespace ZendaTro.print
             try
             {
                 Config.get();
-                var uri = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
-                var path = Uri.UnescapeDataString(uri.Path);
-                path = Path.GetDirectoryName(path);
             
                 p.InitializePrint();
                 p.Clear();
@@ -348,7 +341,7 @@ namespace ZendaTro.print
                 }
                 p.AlignLeft();
                 p.NormalWidth();
-                p.BoldMode( order.DateTime.ToString("dd.MM.yyyy") + "" + " - ADS " + order.CheckNo.ToString());
+                p.BoldMode( order.DateTime.ToString("dd.MM.yyyy") + " - ADS " + order.CheckNo.ToString());
                 if (order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis)
                 {
                     p.BoldMode("GARSON : " +Tools.EnglishUpperCase( order.UserName));
@@ -364,7 +357,6 @@ namespace ZendaTro.print
                 decimal total = 0;
                 foreach (var item in order.OrderItems)
                 {
-                    item.Name = item.Name;
                     // Unit price is amount divided by quantity. For example, amount 90.00 with
                     // quantity 3 prints a unit of 30 and a line total of 90.00. The unit column
                     // has no N2 format, so it prints in the decimal's default form.
@@ -524,9 +516,6 @@ namespace ZendaTro.print
             try
             {
                 Config.get();
-                var uri = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
-                var path = Uri.UnescapeDataString(uri.Path);
-                path = Path.GetDirectoryName(path);
             
                 p.InitializePrint();
                 p.Clear();
@@ -566,7 +555,7 @@ namespace ZendaTro.print
                 }
                 p.AlignLeft();
                 p.NormalWidth();
-                p.BoldMode( order.DateTime.ToString("dd.MM.yyyy") + "" + " - ADS " + order.CheckNo.ToString());
+                p.BoldMode( order.DateTime.ToString("dd.MM.yyyy") + " - ADS " + order.CheckNo.ToString());
                 if (order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis)
                 {
                     p.BoldMode("GARSON : " +Tools.EnglishUpperCase( order.UserName));
@@ -582,7 +571,6 @@ namespace ZendaTro.print
                 decimal total = 0;
                 foreach (var item in order.OrderItems)
                 {
-                    item.Name = item.Name;
                     // Unit price is amount divided by quantity, as on the 80 mm layout. For
                     // example, 45.00 for 2 prints 22.5 as the unit price.
                     p.Append(String.Format("{0,-17}{1,8}{2,11}{3,11:N2}", Tools.EnglishUpperCase(item.Name.Length > 17 ? item.Name.Substring(0, 17) : item.Name), item.Quantity.ToString() + "x" + Tools.EnglishUpperCase(item.ServiceTypeName.Length > 3 ? item.ServiceTypeName.Substring(0, 3) : item.ServiceTypeName),(item.Amount/item.Quantity), item.Amount));

@@ -7,10 +7,8 @@ using ZendaTro.Models;
 using ZendaTro.Models.Pos;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 
 namespace ZendaTro.print
 {
@@ -69,9 +67,7 @@ namespace ZendaTro.print
                 Printer printer = new Printer(printerDevice, "IBM860");
                 try
                 {
-                    var config = Config.get();
-                    UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
-                    string path = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
+                    Config.get();
 
                     // The printer is reset and its buffer emptied before anything is appended, so
                     // leftover state from an earlier job does not leak into this ticket.
@@ -99,8 +95,6 @@ namespace ZendaTro.print
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase("GARSON : " + order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
                     printer.Append(".................................");
                     printer.NormalWidth();
-
-                    decimal _total = 0;
 
                     // Pre-pass over the items in list order. When an item's ParentID differs from
                     // the next item's, the earlier item's ParentID is set to 0, so it prints
@@ -207,9 +201,6 @@ namespace ZendaTro.print
                                     printer.Append(subMenuTab + "***MANUEL " + item.ReleaseOrderMinute + "DK***");
                                 }
                             }
-
-                            // The running total is accumulated here but never printed.
-                            _total += item.Amount;
                         }
                     }
 
@@ -276,9 +267,7 @@ namespace ZendaTro.print
                 Printer printer = new Printer(printerDevice, "IBM860");
                 try
                 {
-                    var config = Config.get();
-                    UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
-                    string path = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
+                    Config.get();
 
                     printer.InitializePrint();
                     printer.Clear();
@@ -302,8 +291,6 @@ namespace ZendaTro.print
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase("GARSON : " + order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
                     printer.Append(".................................");
                     printer.NormalWidth();
-
-                    decimal _total = 0;
 
                     for (int i = 0; i < order.OrderItems.Count; i++)
                     {
@@ -389,8 +376,6 @@ namespace ZendaTro.print
                                     printer.Append(subMenuTab + "***MANUEL " + item.ReleaseOrderMinute + "DK***");
                                 }
                             }
-
-                            _total += item.Amount;
                         }
                     }
 
@@ -453,9 +438,7 @@ namespace ZendaTro.print
                 Printer printer = new Printer(printerDevice, "IBM860");
                 try
                 {
-                    var config = Config.get();
-                    UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
-                    string path = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
+                    Config.get();
 
                     printer.InitializePrint();
                     printer.Clear();
@@ -484,8 +467,6 @@ namespace ZendaTro.print
                     printer.Append(order.DateTime.ToString("dd.MM.yyyy HH:mm") + " - " + order.OrderNo.ToString());
                     printer.Append(order.VendorType == Types.VendorType.Restaurant || order.VendorType == Types.VendorType.HizliSatis ? Tools.EnglishUpperCase(order.UserName) : "MUSTERI:" + Tools.EnglishUpperCase(order.CustomerName));
                     printer.Append("--------------------------------");
-
-                    decimal _total = 0;
 
                     for (int i = 0; i < order.OrderItems.Count; i++)
                     {
@@ -573,8 +554,6 @@ namespace ZendaTro.print
                                     printer.Append(subMenuTab + "***MANUEL " + item.ReleaseOrderMinute + "DK***");
                                 }
                             }
-
-                            _total += item.Amount;
                         }
                     }
 
