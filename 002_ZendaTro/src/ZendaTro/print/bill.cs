@@ -128,30 +128,30 @@ namespace ZendaTro.print
                     }
                     if (item.OrdersItems != null)
                     {
-                        foreach (var j in item.OrdersItems)
+                        foreach (var subItem in item.OrdersItems)
                         {
                             // Sub-items use the same three columns as their parent. Their amounts
                             // are printed but never added to the total.
                             p.Append(String.Format("{0,-12}{1,8}{2,10:N2}",
-                          Tools.EnglishUpperCase(j.Name.Length>13?j.Name.Substring(0,13):j.Name), j.Quantity.ToString() + "x" + Tools.EnglishUpperCase(
-                              j.ServiceTypeName.Length>3?j.ServiceTypeName.Substring(0,3):j.ServiceTypeName),
-                          (j.Amount)));
-                            if (j.Name.Length > 13)
+                          Tools.EnglishUpperCase(subItem.Name.Length>13?subItem.Name.Substring(0,13):subItem.Name), subItem.Quantity.ToString() + "x" + Tools.EnglishUpperCase(
+                              subItem.ServiceTypeName.Length>3?subItem.ServiceTypeName.Substring(0,3):subItem.ServiceTypeName),
+                          (subItem.Amount)));
+                            if (subItem.Name.Length > 13)
                             {
-                                p.Append(Tools.EnglishUpperCase(j.Name.Substring(13, j.Name.Length - 13)));
+                                p.Append(Tools.EnglishUpperCase(subItem.Name.Substring(13, subItem.Name.Length - 13)));
                             }
 
-                            if (!string.IsNullOrEmpty(j.ExtraProduct))
+                            if (!string.IsNullOrEmpty(subItem.ExtraProduct))
                             {
-                                p.Append("  +" + Tools.EnglishUpperCase(j.ExtraProduct));
+                                p.Append("  +" + Tools.EnglishUpperCase(subItem.ExtraProduct));
                             }
-                            if (!string.IsNullOrEmpty(Tools.EnglishUpperCase(j.LabelProduct)))
+                            if (!string.IsNullOrEmpty(Tools.EnglishUpperCase(subItem.LabelProduct)))
                             {
-                                p.Append("  *" + Tools.EnglishUpperCase(j.LabelProduct));
+                                p.Append("  *" + Tools.EnglishUpperCase(subItem.LabelProduct));
                             }
-                            if (!string.IsNullOrEmpty(j.Note))
+                            if (!string.IsNullOrEmpty(subItem.Note))
                             {
-                                p.Append("  !!!" + Tools.EnglishUpperCase(j.Note));
+                                p.Append("  !!!" + Tools.EnglishUpperCase(subItem.Note));
                             }
                         }
                     }
