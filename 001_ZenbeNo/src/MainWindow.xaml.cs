@@ -43,31 +43,31 @@ namespace ZenbeNo
                     if (model.template == "NewOrder")
                     {
                         tempHtml = System.IO.File.ReadAllText(path + @"\Template\NewOrder.html");
-                        string w = "";
+                        string rowsHtml = "";
 
                         List<OrderRow> orderRows = JsonConvert.DeserializeObject<List<OrderRow>>(model.data);
                         foreach (OrderRow row in orderRows)
                         {
-                            w += "<tr>";
-                            w += "<td>" + System.Net.WebUtility.HtmlEncode(row.name) + "</td>";
-                            w += "<td>" + System.Net.WebUtility.HtmlEncode(row.quantity) + " x " + System.Net.WebUtility.HtmlEncode(row.servicetype) + "</td>";
-                            w += "<td style='text-align:right'>" + row.amount.ToString() + " ₺</td>";
-                            w += "</tr>";
+                            rowsHtml += "<tr>";
+                            rowsHtml += "<td>" + System.Net.WebUtility.HtmlEncode(row.name) + "</td>";
+                            rowsHtml += "<td>" + System.Net.WebUtility.HtmlEncode(row.quantity) + " x " + System.Net.WebUtility.HtmlEncode(row.servicetype) + "</td>";
+                            rowsHtml += "<td style='text-align:right'>" + row.amount.ToString() + " ₺</td>";
+                            rowsHtml += "</tr>";
                         }
-                        tempHtml = tempHtml.Replace("{TEMPLATE}", w);
+                        tempHtml = tempHtml.Replace("{TEMPLATE}", rowsHtml);
                         tempHtml = tempHtml.Replace("{TOTAL}", string.Format("{0:0.0,0}",orderRows.Sum(p => p.amount)));
                     }
                     else if(model.template == "Slider")
                     {
                         tempHtml = System.IO.File.ReadAllText(path + @"\Template\Slider.html");
-                        string q = "";
+                        string fileNames = "";
                         List<Slider> Sliders = JsonConvert.DeserializeObject<List<Slider>>(model.data);
                         var scriptSettings = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml };
                         foreach(var row in Sliders)
                         {
-                            q += JsonConvert.SerializeObject(row.fileName, scriptSettings) + ",";
+                            fileNames += JsonConvert.SerializeObject(row.fileName, scriptSettings) + ",";
                         }
-                        tempHtml = tempHtml.Replace("{SLIDER}", "[" + q + "]");
+                        tempHtml = tempHtml.Replace("{SLIDER}", "[" + fileNames + "]");
                     }
                     else if(model.template == "Exit")
                     {

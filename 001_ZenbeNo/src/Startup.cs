@@ -22,7 +22,7 @@ namespace ZenbeNo
                 new { id = RouteParameter.Optional });
                 appBuilder.UseWebApi(config);
             }
-            catch (Exception ex) { System.Diagnostics.EventLog.WriteEntry("ZalvimexPOS.WindowsService","Startup:"+ ex.Message.ToString()); }
+            catch (Exception ex) { System.Diagnostics.EventLog.WriteEntry("ZalvimexPOS.WindowsService","Startup:"+ ex.Message); }
         }
 
         private Type valuesControllerType = typeof(ApiServiceController);
